@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker attribute only; it carries no data.
+/// </summary>
+public class PPTextAreaAttribute : PropertyAttribute{}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace GameData
+{
+    /// <summary>
+    /// Marker attribute with no data.
+    /// </summary>
+    public class FlagAttribute : PropertyAttribute
+    {
+        public FlagAttribute()
+        {
+        }
+    }
+}
