@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// A texture of packed sprites, referenced by PPSpriteFont.
+/// </summary>
+public class PPSpriteAtlas : ScriptableObject
+{
+}
