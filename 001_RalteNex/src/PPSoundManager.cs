@@ -597,7 +597,7 @@ public class PPSoundManager : GlobalSingletonBehaviour<PPSoundManager>
 			Object.Destroy(_currentFadeIn);
 
 		// fade in new sound
-		_currentFadeIn = this.Animate(0,1,2,(a) => { _music.volume = a.CurrentValue * effectiveMusicVolume; }, (a) => { _currentFadeIn = null; }, AutoSingletonBehaviour<TimeManager>.current.GetController(1));
+		_currentFadeIn = this.Animate(0,1,2,(a) => { current.volume = a.CurrentValue * effectiveMusicVolume; }, (a) => { _currentFadeIn = null; }, AutoSingletonBehaviour<TimeManager>.current.GetController(1));
 	}
 
 	/// <summary>
@@ -608,6 +608,13 @@ public class PPSoundManager : GlobalSingletonBehaviour<PPSoundManager>
 		if (_music != null)
 		{
 			StartCoroutine(FadeOut(_music));
+		}
+
+		// A fade-in still running would keep raising the volume the fade-out lowers.
+		if (_currentFadeIn != null)
+		{
+			Object.Destroy(_currentFadeIn);
+			_currentFadeIn = null;
 		}
 
 		// The fading source keeps its clip until the fade stops it, but no longer counts as

@@ -321,9 +321,9 @@ public class PPTextLabel : MonoBehaviour, IPPOpacityControllable, IPPOpaque
             break;
 
         default:
-            // Centring uses half the measured width, e.g. left 2 and right 102 shift by -50 at
+            // Centres on the midpoint of left and right, e.g. left 2 and right 102 shift by -52 at
             // scale 1.
-            textappend = -0.5f * Mathf.Abs(right - left) * _scale.x;
+            textappend = -0.5f * (left + right) * _scale.x;
             break;
         }
 

@@ -52,7 +52,7 @@ public class PPTouchInfo
 
         var r = Init(this);
 
-        r.Data.Exclusive = this;
+        r.Data.Exclusive = r;
         return r;
     }
 
