@@ -17,18 +17,28 @@ public abstract class EngineTest
 {
     protected readonly string dataFolder;
 
+    static readonly Type[] StaticTypes = { typeof(RalteNex.Localization), typeof(RalteNex.PlatformUtilities), typeof(GameData.Save), typeof(GameData.Achievements), typeof(AchievementManager), typeof(Game) };
+
     protected EngineTest()
+    {
+        dataFolder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        Restart();
+    }
+
+    /// <summary>
+    /// A fresh start of the player over the same data folder.
+    /// </summary>
+    protected void Restart()
     {
         Host.Reset();
         Host.resourceFolders.Add(Path.Combine(AppContext.BaseDirectory, "Resources"));
-        dataFolder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Application.persistentDataPath = dataFolder;
         Application.streamingAssetsPath = Path.Combine(dataFolder, "StreamingAssets");
         Application.systemLanguage = SystemLanguage.English;
         Application.platform = RuntimePlatform.LinuxPlayer;
         Screen.SetResolution(1024, 768, false);
-        ResetStatics(typeof(RalteNex.Localization));
-        ResetStatics(typeof(RalteNex.PlatformUtilities));
+        foreach (var type in StaticTypes)
+            ResetStatics(type);
     }
 
     /// <summary>

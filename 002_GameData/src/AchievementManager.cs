@@ -40,12 +40,12 @@ public static class AchievementManager {
 		if (Social.localUser.authenticated) {
 			// report achievement here
 			double realProgress;
-			if (progress >= 100f) {
+			if (progress >= 1f) {
 				realProgress = 100.0;
 			} else if (progress <= 0f) {
 				realProgress = 0.0;
 			} else {
-				realProgress = progress;
+				realProgress = progress * 100.0;
 			}
 			
 			// Only completed achievements reach the service; partial progress stays local and is
@@ -111,7 +111,7 @@ public static class AchievementManager {
 				if (achievements[i].id == realId) {
 					// Counts as found when the service value is equal or higher, so a completed
 					// entry is never sent again.
-					if (Mathf.Approximately(realPercent, achievementData.progress) || realPercent > achievementData.progress) {
+					if (Mathf.Approximately(realPercent, achievementData.progress * 100f) || realPercent > achievementData.progress * 100f) {
 						foundAchievement = true;
 					}
 					break;
@@ -119,12 +119,12 @@ public static class AchievementManager {
 			}
 			if (!foundAchievement) {
 				double realProgress;
-				if (achievementData.progress >= 100f) {
+				if (achievementData.progress >= 1f) {
 					realProgress = 100.0;
 				} else if (achievementData.progress <= 0f) {
 					realProgress = 0.0;
 				} else {
-					realProgress = achievementData.progress;
+					realProgress = achievementData.progress * 100.0;
 				}
 				
 				if (realProgress == 100.0) {

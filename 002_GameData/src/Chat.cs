@@ -226,7 +226,7 @@ public class Chat : ChatBase {
         // seconds, and with 0 it waits only for a touch.
         while (true) {
             foreach (var touch in _layer.Touches) {
-                if (touch.State == PPTouchState.Phase) {
+                if (touch.State == PPTouchState.Ended) {
                     // Yields one more frame so the touch that ended this message isn't read by the
                     // next one.
                     yield return null;

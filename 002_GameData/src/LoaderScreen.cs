@@ -6,6 +6,11 @@ public class LoaderScreen : MonoBehaviour
 {
     public const string sceneName = "loader";
 
+    /// <summary>
+    /// The cross-promotion manifest's url; none leaves cross-promotion off.
+    /// </summary>
+    public string crossPromoManifestUrl;
+
     LoaderMain _loader;
 
     void Awake()
@@ -29,6 +34,8 @@ public class LoaderScreen : MonoBehaviour
     {
         StatisticsManager.Initialize();
         AchievementManager.Initialize();
+        if (!string.IsNullOrEmpty(crossPromoManifestUrl))
+            CrossPromoManager.current.Configure(crossPromoManifestUrl);
         yield return null;
         Application.LoadLevel("mainmenu");
     }

@@ -37,7 +37,7 @@ public class MainMenuScreen : MonoBehaviour {
     // Use this for initialization
     IEnumerator Start() 
 	{
-        PPSoundManager.current.PlayMusic("Music/Title");
+        PPSoundManager.current.PlayMusic("Music/Title", true);
 
 
 		
@@ -46,7 +46,7 @@ public class MainMenuScreen : MonoBehaviour {
         // screens use the full image.
         var width = Mathf.Min(cam.aspect * 768 / 1364, 1);
         background.uvArea = new Rect(0.5f * (1 - width), 0, width, 1);
-        background.backgroundSize = new Vector2(2 * cam.orthographicSize * cam.aspect, 2 * cam.orthographicSize);
+        background.size = new Vector2(2 * cam.orthographicSize * cam.aspect, 2 * cam.orthographicSize);
         background.enabled = true;
         
         // need to run enabled for all popups to autoconfigure themselves

@@ -77,7 +77,9 @@ public class MoveToTileState : BattleStateBase
 			{
 				// Direction points from the waypoint back toward the creature, so the new position
 				// is measured from the waypoint outward.
-				var remainingDistance = (currentPosition - nextPosition).NormalizeV2(ref direction);
+				var offset = currentPosition - nextPosition;
+				var remainingDistance = offset.LengthV2();
+				direction = offset.NormalizeV2();
 				if (remainingDistance > remaining)
 				{
 					remainingDistance = remainingDistance - remaining;

@@ -5,4 +5,8 @@ using UnityEngine;
 /// </summary>
 public class Script : MonoBehaviour
 {
+    /// <summary>
+    /// The level the battle returns to once it is won.
+    /// </summary>
+    public string sceneToReturn = "worldmap";
 }

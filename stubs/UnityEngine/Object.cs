@@ -241,10 +241,18 @@ namespace UnityEngine
         /// </summary>
         public void SendMessage(string methodName)
         {
-            SendMessage(methodName, null);
+            SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
         }
 
-        public void SendMessage(string methodName, object value)
+        public void SendMessage(string methodName, SendMessageOptions options)
+        {
+            SendMessage(methodName, null, options);
+        }
+
+        /// <summary>
+        /// A receiver returning IEnumerator runs as its coroutine, as in the engine.
+        /// </summary>
+        public void SendMessage(string methodName, object value, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
             var received = false;
             foreach (var c in components.ToArray())
@@ -257,11 +265,19 @@ namespace UnityEngine
                     continue;
                 received = true;
                 var parameters = method.GetParameters().Length == 0 ? null : new[] { value };
-                Host.Invoke(mb, method, parameters);
+                var result = Host.Invoke(mb, method, parameters);
+                if (result is IEnumerator)
+                    mb.StartCoroutine((IEnumerator)result);
             }
-            if (!received)
+            if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
+    }
+
+    public enum SendMessageOptions
+    {
+        RequireReceiver,
+        DontRequireReceiver
     }
 
     public class Component : Object

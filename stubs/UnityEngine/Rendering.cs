@@ -217,19 +217,20 @@ namespace UnityEngine
         {
             this.width = width;
             this.height = height;
-            _pixels = new Color[width * height];
         }
 
         public TextureWrapMode wrapMode { get; set; }
 
         public void SetPixel(int x, int y, Color color)
         {
+            if (_pixels == null)
+                _pixels = new Color[width * height];
             _pixels[y * width + x] = color;
         }
 
         public Color GetPixel(int x, int y)
         {
-            return _pixels[y * width + x];
+            return _pixels == null ? Color.clear : _pixels[y * width + x];
         }
 
         public void Apply()

@@ -227,6 +227,21 @@ namespace UnityEngine
 
         public string text { get { return Encoding.UTF8.GetString(bytes); } }
 
+        /// <summary>
+        /// Nothing is drawn, so nothing is decoded: the texture has the size a PNG header gives, or
+        /// 1x1.
+        /// </summary>
+        public Texture2D texture
+        {
+            get
+            {
+                var b = bytes;
+                if (b.Length < 24 || b[1] != 'P' || b[2] != 'N' || b[3] != 'G')
+                    return new Texture2D(1, 1);
+                return new Texture2D(b[16] << 24 | b[17] << 16 | b[18] << 8 | b[19], b[20] << 24 | b[21] << 16 | b[22] << 8 | b[23]);
+            }
+        }
+
         public void Dispose()
         {
         }
