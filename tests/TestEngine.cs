@@ -20,7 +20,9 @@ public abstract class EngineTest
     protected EngineTest()
     {
         Host.Reset();
+        Host.resourceFolders.Clear();
         Host.resourceFolders.Add(Path.Combine(AppContext.BaseDirectory, "Resources"));
+        Host.resourceFolders.Add(Path.Combine(AppContext.BaseDirectory, "data", "Resources"));
         dataFolder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Application.persistentDataPath = dataFolder;
         Application.streamingAssetsPath = Path.Combine(dataFolder, "StreamingAssets");
@@ -29,6 +31,9 @@ public abstract class EngineTest
         Screen.SetResolution(1024, 768, false);
         ResetStatics(typeof(RalteNex.Localization));
         ResetStatics(typeof(RalteNex.PlatformUtilities));
+        ResetStatics(typeof(RalteNex.UnityPluginManager));
+        ResetStatics(typeof(PPSoundManager));
+        ResetStatics(typeof(PPTextMesh));
     }
 
     /// <summary>
