@@ -17,7 +17,11 @@ public abstract class EngineTest
 {
     protected readonly string dataFolder;
 
-    static readonly Type[] StaticTypes = { typeof(RalteNex.Localization), typeof(RalteNex.PlatformUtilities), typeof(GameData.Save), typeof(GameData.Achievements), typeof(AchievementManager), typeof(Game) };
+    static readonly Type[] StaticTypes =
+    {
+        typeof(RalteNex.Localization), typeof(RalteNex.PlatformUtilities), typeof(RalteNex.UnityPluginManager), typeof(PPSoundManager),
+        typeof(PPTextMesh), typeof(GameData.Save), typeof(GameData.Achievements), typeof(AchievementManager), typeof(Game)
+    };
 
     protected EngineTest()
     {
@@ -32,6 +36,7 @@ public abstract class EngineTest
     {
         Host.Reset();
         Host.resourceFolders.Add(Path.Combine(AppContext.BaseDirectory, "Resources"));
+        Host.resourceFolders.Add(Path.Combine(AppContext.BaseDirectory, "data", "Resources"));
         Application.persistentDataPath = dataFolder;
         Application.streamingAssetsPath = Path.Combine(dataFolder, "StreamingAssets");
         Application.systemLanguage = SystemLanguage.English;

@@ -60,6 +60,7 @@ namespace UnityEngine
             _prefabs.Clear();
             _prefabAssets.Clear();
             _pendingLevel = null;
+            resourceFolders.Clear();
             _building = 0;
             buildingAsset = false;
             log.Clear();
