@@ -255,6 +255,7 @@ namespace UnityEngine
     {
         Belarusian = 5,
         English = 10,
+        Japanese = 22,
         Russian = 30,
         Ukrainian = 37,
         Unknown = 42

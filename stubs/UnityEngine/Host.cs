@@ -141,13 +141,22 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// The first active object of the scene with that name.
+        /// The first active object of the scene with that name; "A/B" names a B below an A.
         /// </summary>
-        public static GameObject Find(string name)
+        public static GameObject Find(string path)
         {
+            var names = path.Split('/');
             foreach (var go in sceneObjects)
             {
-                if (go.name == name && go.activeInHierarchy)
+                if (go.name != names[names.Length - 1] || !go.activeInHierarchy)
+                    continue;
+                var i = names.Length - 2;
+                for (var t = go.transform.parent; t != null && i >= 0; t = t.parent)
+                {
+                    if (t.name == names[i])
+                        i--;
+                }
+                if (i < 0)
                     return go;
             }
             return null;
