@@ -42,7 +42,7 @@ public static class Battles
         if (enemies)
         {
             Stack("Robber", scene.enemyPlayer, 6, 1, 25, false);
-            Stack("Ogre", scene.enemyPlayer, 6, 3, 60, true);
+            Stack("Ogre", scene.enemyPlayer, 6, 3, 20, true);
             Stack("Ghost", scene.enemyPlayer, 7, 2, 10, false).gameObject.SetActive(false);
             Scene.Object("EmptyBuilder", scene.enemyPlayer.transform).AddComponent<SingleStackBuilder>();
         }
@@ -220,8 +220,13 @@ public static class Battles
         return message;
     }
 
+    /// <summary>
+    /// An inactive prototype the scene copies; popups stand at depth 10, in front of the field.
+    /// </summary>
     static T Prototype<T>(T component, Transform root) where T : Component
     {
+        if (component is Popup)
+            component.transform.position = new Vector3(0, 0, 10);
         component.transform.parent = root;
         component.gameObject.SetActive(false);
         return component;

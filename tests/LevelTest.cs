@@ -4,12 +4,20 @@ using UnityEngine;
 /// <summary>
 /// Runs levels and prefabs as the start registers them, and taps their objects as the start does.
 /// </summary>
-public abstract class LevelTest : EngineTest
+public abstract class LevelTest : EngineTest, System.IDisposable
 {
     protected LevelTest()
     {
         Levels.crossPromoManifestUrl = null;
         Levels.Register();
+    }
+
+    /// <summary>
+    /// Nothing the engine called threw.
+    /// </summary>
+    public void Dispose()
+    {
+        Xunit.Assert.DoesNotContain(Host.log, line => line.StartsWith("Exception"));
     }
 
     protected void Load(string level, int frames = 30)
