@@ -92,14 +92,6 @@ namespace UnityEngine
         }
     }
 
-    public enum LogType
-    {
-        Log,
-        Warning,
-        Error,
-        Exception
-    }
-
     /// <summary>
     /// Log lines go to the host's log; lines drawn for debugging are not drawn.
     /// </summary>

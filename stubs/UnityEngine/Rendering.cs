@@ -209,10 +209,11 @@ namespace UnityEngine
         public int height { get; protected set; }
     }
 
+    /// <summary>
+    /// Its pixels are not kept, since nothing is drawn.
+    /// </summary>
     public class Texture2D : Texture
     {
-        Color[] _pixels;
-
         public Texture2D(int width, int height)
         {
             this.width = width;
@@ -223,14 +224,6 @@ namespace UnityEngine
 
         public void SetPixel(int x, int y, Color color)
         {
-            if (_pixels == null)
-                _pixels = new Color[width * height];
-            _pixels[y * width + x] = color;
-        }
-
-        public Color GetPixel(int x, int y)
-        {
-            return _pixels == null ? Color.clear : _pixels[y * width + x];
         }
 
         public void Apply()
