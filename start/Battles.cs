@@ -135,7 +135,7 @@ public static class Battles
 
     static RagePopup RagePopup(Transform root)
     {
-        var popup = Prototype(Prefabs.Popup<RagePopup>("RagePopup"), root);
+        var popup = Scene.Prototype(Prefabs.Popup<RagePopup>("RagePopup"), root);
         Scene.Set(popup, "_spellPrototype", Asset<RagePopupSpell>("RagePopupSpell"));
         Scene.Set(popup, "_spellLockedPrototype", Asset<PPSprite>("LockedSpell"));
         var places = new Transform[3];
@@ -149,7 +149,7 @@ public static class Battles
 
     static InfoPopup InfoPopup(Transform root)
     {
-        var popup = Prototype(Prefabs.Popup<InfoPopup>("InfoPopup"), root);
+        var popup = Scene.Prototype(Prefabs.Popup<InfoPopup>("InfoPopup"), root);
         Scene.Set(popup, "_title", Scene.Text("InfoTitle", popup.transform, 0, 120, string.Empty).textMesh);
         Scene.Set(popup, "_description", Scene.Text("InfoText", popup.transform, 0, 0, string.Empty).textMesh);
         Scene.Set(popup, "_icon", Scene.Sprite("InfoIcon", popup.transform, -200, 120, null));
@@ -162,7 +162,7 @@ public static class Battles
     /// </summary>
     static Chat Chat(Transform root)
     {
-        var chat = Prototype(Scene.Object("Chat", root, 0, -250, 5).AddComponent<Chat>(), root);
+        var chat = Scene.Prototype(Scene.Object("Chat", root, 0, -250, 5).AddComponent<Chat>(), root);
         chat.opacityController = chat.gameObject.AddComponent<PPOpacityController>();
         chat.gameObject.AddComponent<TouchLayerArea>();
         chat.rollStartOffset = 40;
@@ -218,17 +218,5 @@ public static class Battles
         message.label = Scene.Text("ChatText", message.transform, 40, 0, string.Empty).textMesh;
         message.fastForward = Scene.Sprite("ChatNext", message.transform, 260, -40, "chat_next").gameObject;
         return message;
-    }
-
-    /// <summary>
-    /// An inactive prototype the scene copies; popups stand at depth 10, in front of the field.
-    /// </summary>
-    static T Prototype<T>(T component, Transform root) where T : Component
-    {
-        if (component is Popup)
-            component.transform.position = new Vector3(0, 0, 10);
-        component.transform.parent = root;
-        component.gameObject.SetActive(false);
-        return component;
     }
 }

@@ -148,9 +148,7 @@ public static class Levels
     /// </summary>
     static SettingsVolumePopup VolumePopup(Transform root)
     {
-        var popup = Prefabs.Popup<SettingsVolumePopup>("VolumePopup");
-        popup.transform.parent = root;
-        popup.gameObject.SetActive(false);
+        var popup = Scene.Prototype(Prefabs.Popup<SettingsVolumePopup>("VolumePopup"), root);
         Scene.Set(popup, "_musicButton", Scene.Button<PPSpriteButton>("Music", popup.transform, -100, 40, "MainMenu.Music"));
         Scene.Set(popup, "_soundButton", Scene.Button<PPSpriteButton>("Sound", popup.transform, -100, -40, "MainMenu.Sound"));
         Scene.Set(popup, "_closeButton", Scene.Button<PPSpriteButton>("VolumeClose", popup.transform, 0, -160, "Common.Ok"));
@@ -161,9 +159,7 @@ public static class Levels
 
     static CrossPromoPopup CrossPromoPopup(Transform root)
     {
-        var popup = Prefabs.Popup<CrossPromoPopup>("CrossPromoPopup");
-        popup.transform.parent = root;
-        popup.gameObject.SetActive(false);
+        var popup = Scene.Prototype(Prefabs.Popup<CrossPromoPopup>("CrossPromoPopup"), root);
         var banner = Scene.Button<PPButton>("Banner", popup.transform, 0, 0);
         banner.size = new Vector2(600, 120);
         banner.gameObject.AddComponent<MeshRenderer>();

@@ -86,6 +86,18 @@ public static class Scene
     }
 
     /// <summary>
+    /// An inactive prototype the scene copies; popups stand at depth 10, in front of the field.
+    /// </summary>
+    public static T Prototype<T>(T component, Transform root) where T : Component
+    {
+        if (component is Popup)
+            component.transform.position = new Vector3(0, 0, 10);
+        component.transform.parent = root;
+        component.gameObject.SetActive(false);
+        return component;
+    }
+
+    /// <summary>
     /// Sets a field as the scene holds it, private serialized fields included.
     /// </summary>
     public static void Set(object target, string field, object value)
