@@ -19,7 +19,7 @@ public class PPAudioClipAlias : ScriptableObject {
 
 		var clip = GetSound();
 		if (clip != null)
-		    GlobalSingletonBehaviour<PPSoundManager>.current.PlaySound(clip);
+		    GlobalSingletonBehaviour<PPSoundManager>.current.PlaySound(this);
 	}
 
 	public PPSound RequestSound()

@@ -247,9 +247,9 @@ public class PPTextLabel : MonoBehaviour, IPPOpacityControllable, IPPOpaque
             // adjust left and right, taking kerning and width into account
             if (first)
             {
-                // Adds the previous glyph's advance beyond its width plus kerning, so right ends
-                // at the visible edge of the last glyph.
-                right += lastChar.XAdvance - lastChar.Width;
+                // Adds the previous glyph's advance beyond its offset and width plus kerning, so
+                // right ends at the visible edge of the last glyph.
+                right += lastChar.XAdvance - lastChar.Offset.x - lastChar.Width;
                 right += font.GetKerning(lastChar.Char, character);
             }
 

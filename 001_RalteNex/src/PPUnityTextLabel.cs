@@ -252,9 +252,9 @@ public class PPUnityTextLabel : MonoBehaviour, IPPOpacityControllable, IPPOpaque
             // adjust left and right, taking width into account
             if (first)
             {
-                // Adds the previous glyph's advance beyond its drawn width, so right ends at the
-                // last glyph's visible edge.
-                right += lastChar.width - lastChar.vert.width;
+                // Adds the previous glyph's advance beyond its offset and drawn width, so right
+                // ends at the last glyph's visible edge.
+                right += lastChar.width - lastChar.vert.x - lastChar.vert.width;
             }
 
             right += info.vert.x + info.vert.width;

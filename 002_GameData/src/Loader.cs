@@ -178,9 +178,8 @@ public class Loader : MonoBehaviour
             background.opacity = time / duration;
             if (time > delay)
             {
-                // Divides by the full duration, so the content is at 0.75 opacity at 0.1s and
-                // stops changing there; it then snaps to 0 after the loop.
-                opacityController.opacity = (time - delay) / duration;
+                // The content fades over 0.3s with the background and is gone 0.1s before it.
+                opacityController.opacity = (time - delay) / (duration - delay);
             }
             yield return null;
             time -= Time.deltaTime;

@@ -11,7 +11,7 @@ public class ElementaryTypeTests
     [Fact]
     public void ReadsADocumentAndWritesItBack()
     {
-        const string json = "{\"name\":\"Knight\",\"level\":3,\"speed\":1.5,\"boss\":true,\"tags\":[\"a\",null,2],\"map\":{\"x\":1},\"none\":null}";
+        const string json = "{\"name\":\"Knight\",\"level\":3,\"speed\":1.5,\"boss\":true,\"tags\":[\"a\",null,2],\"map\":{\"x\":1},\"grid\":[[1,[]],3],\"none\":null}";
 
         var value = ElementaryType.ReadJson(new JsonReader(json));
 

@@ -133,6 +133,8 @@ public class SoundTests : EngineTest
         click.Volume = 0.5f;
         manager.PlaySound(click);
         Assert.Equal(0.125f, Played().volume);
+        click.Play();
+        Assert.Equal(0.125f, Played().volume);
     }
 
     [Fact]

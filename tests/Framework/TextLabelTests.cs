@@ -62,6 +62,7 @@ public class TextLabelTests : EngineTest
         Assert.Equal(new[] { -3.5f, 3.5f }, Extent(label, TextAlignment.Center, "s"));
         var renderer = label.GetComponent<MeshRenderer>();
         Assert.Equal(new[] { label.font.GetPageMaterial(0) }, renderer.sharedMaterials);
+        Assert.Equal(new[] { -18f, 0f }, Extent(label, TextAlignment.Right, "Ys"));
 
         label.text = " ";
         Assert.Null(label.GetComponent<MeshFilter>().sharedMesh);

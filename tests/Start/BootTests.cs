@@ -50,6 +50,9 @@ public class BootTests : LevelTest
         Host.Frames(6);
         Assert.Equal("levels", Application.loadedLevelName);
         Assert.Same(loader, Loader.FinishLoading());
+        Host.Frames(5);
+        Assert.Equal(0.75f, loader.background.opacity, 4);
+        Assert.Equal(2f / 3, loader.opacityController.opacity, 4);
         Host.Frames(30);
         Assert.False(loader);
         var made = Loader.FinishLoading();

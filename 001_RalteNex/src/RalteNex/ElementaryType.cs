@@ -83,10 +83,11 @@ namespace RalteNex
 				while (true)
 				{
 					// The recursive call reads the next token itself, so the end of the array is
-					// only seen after this call returns.
+					// only seen after this call returns; an inner array also ends on ArrayEnd, but
+					// returns an item.
 					ElementaryType item = ElementaryType.ReadJson(reader);
 
-					if (reader.Token == JsonToken.ArrayEnd)
+					if (item == null && reader.Token == JsonToken.ArrayEnd)
 					{
 						break;
 					}
