@@ -1,7 +1,7 @@
 // The start: the battle levels, built from the game's components as the engine's scenes hold
-// them: a field of tiles with an obstacle and a chest, the user's and the enemy's players with
-// creature builders under them, the rage button, the chat, popup and spell prototypes, and a
-// mission script. Blank placeholder art.
+// them: a field of tiles with an obstacle and a chest with its opening, the user's and the enemy's
+// players with creature builders under them (a placeholder sprite each), the rage button, the
+// chat, popup and spell prototypes, and a mission script. Blank placeholder art.
 using System;
 using UnityEngine;
 
@@ -72,7 +72,21 @@ public static class Battles
         var chest = Scene.Object("Chest", field.transform, TileX(2), TileY(1), -1).AddComponent<Chest>();
         chest.tileX = 2;
         chest.tileY = 1;
+        chest.openAnimation = ChestOpening(field.transform);
         return field;
+    }
+
+    /// <summary>
+    /// The chest's opening: a burst of particles, removed once they are gone.
+    /// </summary>
+    static AnimationBase ChestOpening(Transform root)
+    {
+        var opening = Scene.Object("ChestOpening", root, 0, 0, -2).AddComponent<AnimationBase>();
+        opening.duration = 1f;
+        opening.gameObject.AddComponent<ParticleSystem>().duration = 0.5f;
+        opening.gameObject.AddComponent<DestroyParticles>();
+        opening.gameObject.SetActive(false);
+        return opening;
     }
 
     static float TileX(int x)
@@ -106,6 +120,7 @@ public static class Battles
         metadata.className = name;
         metadata.leadership = leadership;
         metadata.isBoss = boss;
+        Scene.Sprite(name + "Sprite", go.transform, 0, 0, name);
         return builder;
     }
 
@@ -125,6 +140,7 @@ public static class Battles
     {
         var button = Scene.Button<RageButton>("Rage", root, -440, -330);
         button.mainOpacityController = button.gameObject.AddComponent<PPOpacityController>();
+        button.sprite.opacityController = button.mainOpacityController;
         button.counterText = Scene.Text("RageValue", button.transform, 0, 0, "0").textMesh;
         button.waiter = Scene.Panel("RageWaiter", button.transform, -1, 0, false);
         button.generateRageAnimation = Scene.Object("RageGain", root).AddComponent<AnimationBase>();
@@ -167,8 +183,7 @@ public static class Battles
         chat.gameObject.AddComponent<TouchLayerArea>();
         chat.rollStartOffset = 40;
         chat.extraCrop = 2;
-        chat.background = Scene.Object("ChatScroll", chat.transform, 0, 0, 1).AddComponent<PPCroppedSprite>();
-        chat.background.startSprite = "chat_scroll";
+        chat.background = Scene.Sprite<PPCroppedSprite>("ChatScroll", chat.transform, 0, 0, "chat_scroll");
         chat.leftRoll = Scene.Sprite("ChatLeftRoll", chat.transform, -300, 0, "chat_roll").transform;
         chat.rightRoll = Scene.Sprite("ChatRightRoll", chat.transform, 300, 0, "chat_roll").transform;
         chat.chatMessagePrototype = Asset<ChatMessage>("ChatMessage");

@@ -1,5 +1,5 @@
 // The start: the levels this part of the game loads by name, built from the game's components as
-// the engine's scenes hold them. Level 0 is the splash. Levels the game names that this part does
+// the engine's scenes hold them. Level 0 is the splash; android is the Android entry scene. Levels the game names that this part does
 // not hold (worldmap, comics_start, comics_end, demo_end) stay unregistered.
 using UnityEngine;
 
@@ -15,6 +15,7 @@ public static class Levels
         Prefabs.Register();
         Host.RegisterLevel("splash", Splash);
         Host.RegisterLevel("loader", LoaderLevel);
+        Host.RegisterLevel("android", () => Scene.Object("AndroidEntry").AddComponent<LoaderScreenAndroid>());
         Host.RegisterLevel(MainMenuScreen.sceneName, MainMenu);
         Host.RegisterLevel("levels", LevelList);
         Battles.Register();
@@ -67,6 +68,9 @@ public static class Levels
         menu.crossPromoButton = Scene.Button<PPSpriteButton>("CrossPromo", promo.transform, 0, 0, "MainMenu.CrossPromo");
         menu.crossPromoNewsNormal = Pulse("PromoNews", promo.transform, true);
         menu.crossPromoNewsMail = Pulse("PromoMail", promo.transform, false);
+
+        var version = Scene.Text("Version", root, 440, 370, "?");
+        version.gameObject.AddComponent<BundleVersion>().textMesh = version;
 
         menu.volumePopup = VolumePopup(root);
         menu.crossPromoPopup = CrossPromoPopup(root);
@@ -175,13 +179,16 @@ public static class Levels
 
     /// <summary>
     /// The test screen listing levels: a negative index loads the level its tag names, others start
-    /// that battle.
+    /// that battle. Its background scrolls; a toggle hides and shows the list.
     /// </summary>
     static void LevelList()
     {
         Scene.Camera(Scene.Object("Camera"), true);
         var screen = Scene.Object("LevelList").AddComponent<MainMenuSoundScreen>();
         screen.background = Scene.Object("LevelsBackground", screen.transform, 0, 0, 200).AddComponent<PPBackground>();
+        var scroll = screen.background.gameObject.AddComponent<BackgroundUVScroll>();
+        scroll.background = screen.background;
+        scroll.speed = new Vector2(0.05f, 0);
         screen.levels = Scene.Object("LevelButtons", screen.transform).transform;
         var levels = new[] { "mainmenu", "splash", "battle", "battle_demo", "battle_final" };
         for (int i = 0; i < levels.Length; i++)
@@ -190,5 +197,7 @@ public static class Levels
             button.buttonTag = levels[i];
             button.buttonIndex = levels[i].StartsWith("battle") ? i : -1;
         }
+        var toggle = Scene.Button<PPButton>("Toggle", screen.transform, 440, 330).gameObject.AddComponent<Disabler>();
+        toggle.disables = new[] { screen.levels.gameObject };
     }
 }

@@ -2,7 +2,8 @@
 // folders (data under the working directory, the game's Resources beside the start), registers the
 // levels and prefabs, loads level 0 (or the level named on the command line), and then reads typed
 // input: "tap <object>" presses and releases at that object's screen point, "escape" releases the
-// Escape key, a number runs that many frames. The log and every level change are printed.
+// Escape key, "show" prints what the screen shows, a number runs that many frames. The log and
+// every level change are printed.
 using System;
 using System.IO;
 using UnityEngine;
@@ -37,8 +38,10 @@ static class Program
                 Host.KeyUp(KeyCode.Escape);
                 Host.Frame();
             }
+            else if (line == "show")
+                View.Lines().ForEach(Console.WriteLine);
             else if (line.Length > 0)
-                Console.WriteLine("Type: tap <object>, escape, or a number of frames.");
+                Console.WriteLine("Type: tap <object>, escape, show, or a number of frames.");
             for (; urls < Host.openedUrls.Count; urls++)
                 Console.WriteLine("[url] " + Host.openedUrls[urls]);
         }

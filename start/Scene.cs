@@ -1,5 +1,6 @@
 // The start: helpers that build objects as the engine's scenes and prefabs hold them, with blank
 // placeholder art (sprite names only) and the fields the scenes set, private serialized ones too.
+// Each text, sprite and panel they make is faded by the nearest opacity controller above it.
 using System.Reflection;
 using UnityEngine;
 
@@ -48,6 +49,7 @@ public static class Scene
         if (spriteButton != null)
         {
             spriteButton.sprite = go.AddComponent<PPSprite>();
+            spriteButton.sprite.opacityController = Controller(parent);
             spriteButton.normalSprite = "button";
             spriteButton.disabledSprite = "button_disabled";
         }
@@ -62,13 +64,20 @@ public static class Scene
         var label = go.AddComponent<PPTextMesh>();
         go.GetComponent<TextMesh>().text = text;
         label.isLocalized = localized;
+        label.opacityController = Controller(parent);
         return label;
     }
 
     public static PPSprite Sprite(string name, Transform parent, float x, float y, string sprite)
     {
-        var s = Object(name, parent, x, y, 1).AddComponent<PPSprite>();
+        return Sprite<PPSprite>(name, parent, x, y, sprite);
+    }
+
+    public static T Sprite<T>(string name, Transform parent, float x, float y, string sprite) where T : PPSprite
+    {
+        var s = Object(name, parent, x, y, 1).AddComponent<T>();
         s.startSprite = sprite;
+        s.opacityController = Controller(parent);
         return s;
     }
 
@@ -80,6 +89,7 @@ public static class Scene
         var go = Object(name, parent, 0, 0, z);
         var controller = go.AddComponent<PPOpacityController>();
         controller.opacity = opacity;
+        controller.opacityController = Controller(parent);
         if (modal)
             go.AddComponent<TouchLayerArea>().opacityController = controller;
         return controller;
@@ -95,6 +105,20 @@ public static class Scene
         component.transform.parent = root;
         component.gameObject.SetActive(false);
         return component;
+    }
+
+    /// <summary>
+    /// The nearest opacity controller at or above the transform.
+    /// </summary>
+    static PPOpacityController Controller(Transform transform)
+    {
+        for (var t = transform; t != null; t = t.parent)
+        {
+            var controller = t.GetComponent<PPOpacityController>();
+            if (controller != null)
+                return controller;
+        }
+        return null;
     }
 
     /// <summary>

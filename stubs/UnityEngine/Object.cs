@@ -82,15 +82,26 @@ namespace UnityEngine
         /// </summary>
         public static Object FindObjectOfType(Type type)
         {
+            var found = FindObjectsOfType(type);
+            return found.Length > 0 ? found[0] : null;
+        }
+
+        /// <summary>
+        /// The components of the type on the active objects of the scene, one an object, in the
+        /// order the objects were made.
+        /// </summary>
+        public static Object[] FindObjectsOfType(Type type)
+        {
+            var found = new List<Object>();
             foreach (var go in Host.sceneObjects)
             {
                 if (!go.activeInHierarchy)
                     continue;
                 var c = go.GetComponent(type);
                 if (c != null)
-                    return c;
+                    found.Add(c);
             }
-            return null;
+            return found.ToArray();
         }
 
         public static void DontDestroyOnLoad(Object target)

@@ -62,10 +62,14 @@ public class BattleTests : LevelTest
         Assert.False(scene.rageButton.IsEnabled);
         Host.Frames(40);
         Assert.Equal(new Vector2(32, 0), (Vector2)knight.transform.position);
+        Assert.Contains("KnightSprite: sprite Knight at 544,384", View.Lines());
         Assert.Equal("Archer", scene.currentStack.name);
         Assert.True(scene.rageButton.IsEnabled);
 
-        Tap("Tile_2_1", 40);
+        Tap("Tile_2_1", 30);
+        Assert.NotNull(Host.Find("ChestOpening(Clone)"));
+        Host.Frames(15);
+        Assert.Null(Host.Find("ChestOpening(Clone)"));
         Assert.Equal("Tile_2_1", scene.userPlayer.totalArmy[1].tile.name);
         Assert.Equal(1, Save.Current.Progress.chestsPicked);
         Assert.Null(Host.Find("Chest"));

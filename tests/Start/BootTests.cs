@@ -64,8 +64,7 @@ public class BootTests : LevelTest
     [Fact]
     public void TheAndroidEntryLogsItsPathsAndGoesToTheLoader()
     {
-        Host.Build(() => new GameObject("Entry").AddComponent<LoaderScreenAndroid>());
-        Host.Frame();
+        Load("android", 2);
 
         Assert.Equal(new[] { "started!", Application.dataPath, Application.streamingAssetsPath, Application.persistentDataPath }, Host.log);
         Assert.Equal("loader", Application.loadedLevelName);

@@ -68,6 +68,25 @@ public class MainMenuTests : LevelTest
     }
 
     [Fact]
+    public void TheScreenShowsWhatItsPanelsShowAndMarksButtonsBehindAPanel()
+    {
+        SaveSlot(1, 120, 3);
+        Load(MainMenuScreen.sceneName);
+        var before = View.Lines();
+        Assert.Contains("StartLabel: \"Start\" at 512,444", before);
+        Assert.Contains("Version: \"\" at 952,754", before);
+        Assert.Contains("Settings: sprite button at 952,54", before);
+
+        Tap("Start");
+        var lines = View.Lines();
+        Assert.Contains("Slot1Level: \"3\" at 472,424", lines);
+        Assert.Contains("Slot1Gold: \"120\" at 552,424", lines);
+        Assert.Contains("Slot0New: \"New game\" at 512,534", lines);
+        Assert.Contains("Settings: sprite button at 952,54 (takes no tap)", lines);
+        Assert.DoesNotContain(lines, line => line.StartsWith("StartLabel") || line.StartsWith("Slot0Level"));
+    }
+
+    [Fact]
     public void AUsedSlotContinuesAndANewGameBesideItAsksAboutTheTutorial()
     {
         SaveSlot(2, 10, 1);
@@ -118,13 +137,20 @@ public class MainMenuTests : LevelTest
     {
         CrossPromoManager.current.Configure(PromoManifest());
         Load(MainMenuScreen.sceneName);
-        Assert.True(Find<OpacityPulse>("PromoMail").enabled);
+        var pulse = Find<OpacityPulse>("PromoMail");
+        Assert.True(pulse.enabled);
+        var shown = pulse.target.opacity;
+        Host.Frames(5);
+        Assert.NotEqual(shown, pulse.target.opacity);
 
         Tap("CrossPromo", 15);
         Tap("BannerPlace0/Banner(Clone)");
 
         Assert.Contains("Analytics: CrossPromoTap", Host.log);
-        Assert.False(Find<OpacityPulse>("PromoMail").enabled);
+        Assert.False(pulse.enabled);
+        var held = pulse.target.opacity;
+        Host.Frames(5);
+        Assert.Equal(held, pulse.target.opacity);
         Assert.Equal(2, PlayerPrefs.GetInt(CrossPromoManager.PrevVersionKey));
         Assert.Equal(new[] { "https://localhost/b" }, Host.openedUrls);
     }

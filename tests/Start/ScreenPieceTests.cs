@@ -2,8 +2,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The pieces screens are made of: buttons and touch areas, the alert, the level list, and the
-/// small behaviours.
+/// The pieces screens are made of: buttons and touch areas, the alert, and the level list with
+/// its toggle and scrolling background.
 /// </summary>
 public class ScreenPieceTests : LevelTest
 {
@@ -53,55 +53,20 @@ public class ScreenPieceTests : LevelTest
     }
 
     [Fact]
-    public void TheLevelListLoadsLevelsAndStartsBattles()
+    public void TheLevelListTogglesScrollsLoadsLevelsAndStartsBattles()
     {
-        Load("levels");
+        Load("levels", 45);
+        var background = Find<PPBackground>("LevelsBackground");
+        Assert.InRange(background.uvArea.x, 0.07f, 0.08f);
+        Assert.InRange(background.GetComponent<MeshFilter>().sharedMesh.uv[1].x, 1.07f, 1.08f);
+        Tap("Toggle", 1);
+        Assert.Null(Host.Find("splash"));
+        Tap("Toggle", 1);
         Tap("splash", 1);
         Assert.Equal("splash", Application.loadedLevelName);
 
         Load("levels");
         Tap("battle", 15);
         Assert.Equal("battle", Application.loadedLevelName);
-    }
-
-    [Fact]
-    public void SmallBehavioursDoTheirWork()
-    {
-        Camera();
-        GameObject toggled = null, particles = null;
-        BackgroundUVScroll scroll = null;
-        OpacityPulse pulse = null;
-        PPTextMesh version = null;
-        Host.Build(() =>
-        {
-            var disabler = Scene.Button<PPButton>("Toggle", null, 0, 0).gameObject.AddComponent<Disabler>();
-            disabler.disables = new[] { toggled = Scene.Object("Toggled") };
-            disabler.disabled = true;
-            scroll = Scene.Object("Scroll").AddComponent<BackgroundUVScroll>();
-            scroll.background = scroll.gameObject.AddComponent<PPBackgroundArea>();
-            scroll.speed = new Vector2(0.5f, 0);
-            particles = Scene.Object("Sparks");
-            particles.AddComponent<ParticleSystem>().duration = 0.5f;
-            particles.AddComponent<DestroyParticles>();
-            pulse = Scene.Object("Pulse").AddComponent<OpacityPulse>();
-            pulse.target = pulse.gameObject.AddComponent<PPOpacityController>();
-            var bundle = Scene.Object("Version").AddComponent<BundleVersion>();
-            bundle.textMesh = version = Scene.Text("VersionText", null, 0, 0, "?");
-        });
-        Host.Frame();
-        Assert.False(toggled.activeSelf);
-        Assert.Equal(string.Empty, version.text);
-
-        Tap("Toggle", 13);
-        Assert.True(toggled.activeSelf);
-        Assert.False(particles);
-        Assert.InRange(pulse.target.opacity, pulse.minOpacity, pulse.maxOpacity - 0.1f);
-        Host.Frames(45);
-        Assert.InRange(scroll.background.uvArea.x, 0.01f, 0.02f);
-        Assert.InRange(scroll.background.GetComponent<MeshFilter>().sharedMesh.uv[1].x, 1.01f, 1.02f);
-        pulse.enabled = false;
-        var held = pulse.target.opacity;
-        Host.Frames(5);
-        Assert.Equal(held, pulse.target.opacity);
     }
 }
