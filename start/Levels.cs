@@ -1,6 +1,7 @@
 // The start: the levels this part of the game loads by name, built from the game's components as
-// the engine's scenes hold them. Level 0 is the splash; android is the Android entry scene. Levels the game names that this part does
-// not hold (worldmap, comics_start, comics_end, demo_end) stay unregistered.
+// the engine's scenes hold them. Level 0 is the splash; android is the Android entry scene. Levels
+// the game names that this part does not hold (worldmap, comics_start, comics_end, demo_end) stay
+// unregistered.
 using UnityEngine;
 
 public static class Levels
