@@ -197,8 +197,14 @@ public class PPDebug : AutoSingletonBehaviour<PPDebug>
                 }
 
                 Vector3 position;
-                if (l.transform != null)
+                if (!ReferenceEquals(l.transform, null))
                 {
+                    // The label of a destroyed object is dropped, not drawn at the world origin.
+                    if (l.transform == null)
+                    {
+                        continue;
+                    }
+
                     int layer = l.transform.gameObject.layer;
                     Camera camera = null;
                     foreach (var cam in Camera.allCameras)

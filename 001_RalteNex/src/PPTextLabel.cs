@@ -71,19 +71,20 @@ public class PPTextLabel : MonoBehaviour, IPPOpacityControllable, IPPOpaque
         }
     }
     /// <summary>
-    /// Color, scale and offset setters only store the value; the mesh picks them up on the next
-    /// text rebuild.
+    /// Color, scale and offset setters compare against the getter, like opacity, and rebuild the
+    /// mesh once started.
     /// </summary>
     public Color color
     {
         get { return _colorChanged ? _color : startColor; }
         set
         {
-            if (_color == value) return;
+            if (color == value) return;
             _colorChanged = true;
             _color        = value;
             if (!_started)
                 return;
+            RebuildText();
         }
     }
 
@@ -108,11 +109,12 @@ public class PPTextLabel : MonoBehaviour, IPPOpacityControllable, IPPOpaque
         get { return _scaleChanged ? _scale : startScale; }
         set
         {
-            if (_scale == value) return;
+            if (scale == value) return;
             _scaleChanged = true;
             _scale        = value;
             if (!_started)
                 return;
+            RebuildText();
         }
     }
 
@@ -121,11 +123,12 @@ public class PPTextLabel : MonoBehaviour, IPPOpacityControllable, IPPOpaque
         get { return _offsetChanged ? _offset : startOffset; }
         set
         {
-            if (_offset == value) return;
+            if (offset == value) return;
             _offsetChanged = true;
             _offset        = value;
             if (!_started)
                 return;
+            RebuildText();
         }
     }
 

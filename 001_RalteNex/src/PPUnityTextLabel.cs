@@ -70,11 +70,12 @@ public class PPUnityTextLabel : MonoBehaviour, IPPOpacityControllable, IPPOpaque
         get { return _colorChanged ? _color : startColor; }
         set
         {
-            if (_color == value) return;
+            if (color == value) return;
             _colorChanged = true;
             _color        = value;
             if (!_started)
                 return;
+            RebuildText();
         }
     }
 
@@ -98,11 +99,12 @@ public class PPUnityTextLabel : MonoBehaviour, IPPOpacityControllable, IPPOpaque
         get { return _scaleChanged ? _scale : startScale; }
         set
         {
-            if (_scale == value) return;
+            if (scale == value) return;
             _scaleChanged = true;
             _scale        = value;
             if (!_started)
                 return;
+            RebuildText();
         }
     }
 
@@ -111,11 +113,12 @@ public class PPUnityTextLabel : MonoBehaviour, IPPOpacityControllable, IPPOpaque
         get { return _offsetChanged ? _offset : startOffset; }
         set
         {
-            if (_offset == value) return;
+            if (offset == value) return;
             _offsetChanged = true;
             _offset        = value;
             if (!_started)
                 return;
+            RebuildText();
         }
     }
 

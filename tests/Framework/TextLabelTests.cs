@@ -86,14 +86,47 @@ public class TextLabelTests : EngineTest
         Assert.Equal(new Vector3(-6, -4, 0), mesh.vertices[2]);
         Assert.Same(font.material, label.GetComponent<MeshRenderer>().sharedMaterial);
 
-        label.color = Color.black;
-        Assert.Equal(new Color32(255, 255, 255, 255), mesh.colors32[0]);
-        font.RequestCharactersInTexture("No", 20);
-        Assert.Equal(new Color32(0, 0, 0, 255), mesh.colors32[0]);
-
         label.alignment = TextAlignment.Right;
+        font.RequestCharactersInTexture("No", 20);
+        Assert.Equal(new[] { -36f, 0f }, new[] { mesh.vertices.Min(v => v.x), mesh.vertices.Max(v => v.x) });
         label.text = "No";
         Assert.Equal(new[] { -24f, 0f }, new[] { mesh.vertices.Min(v => v.x), mesh.vertices.Max(v => v.x) });
+
+        label.color = Color.black;
+        Assert.Equal(new Color32(0, 0, 0, 255), mesh.colors32[0]);
+        label.scale = new Vector2(2, 1);
+        Assert.Equal(new[] { -48f, 0f }, new[] { mesh.vertices.Min(v => v.x), mesh.vertices.Max(v => v.x) });
+        label.offset = new Vector2(0, 10);
+        Assert.Equal(26, mesh.vertices[0].y);
+    }
+
+    [Fact]
+    public void BitmapLabelTakesColorScaleAndOffsetSetBeforeAndAfterStart()
+    {
+        var label = StartLabel<PPTextLabel>(l =>
+        {
+            l.font = BitmapFontTests.MakeFont();
+            l.startText = "Yes";
+            l.alignment = TextAlignment.Left;
+            l.startColor = Color.red;
+            l.startScale = new Vector2(2, 2);
+            l.startOffset = new Vector2(5, 5);
+            l.color = Color.clear;
+            l.scale = Vector2.one;
+            l.offset = Vector2.zero;
+        });
+
+        var mesh = label.GetComponent<MeshFilter>().sharedMesh;
+        Assert.Equal(new Vector3(0, -22, 0), mesh.vertices[0]);
+        Assert.Equal(25, mesh.vertices.Max(v => v.x));
+        Assert.Equal(new Color32(0, 0, 0, 255), mesh.colors32[0]);
+
+        label.color = Color.red;
+        Assert.Equal(new Color32(255, 0, 0, 255), mesh.colors32[0]);
+        label.scale = new Vector2(2, 2);
+        Assert.Equal(50, mesh.vertices.Max(v => v.x));
+        label.offset = new Vector2(5, 5);
+        Assert.Equal(new Vector3(5, -39, 0), mesh.vertices[0]);
     }
 
     [Fact]

@@ -241,11 +241,13 @@ namespace RalteNex
 			}
 
 			var reader = new JsonReader(asset.text);
-			reader.Read();
-			if (reader.Token == JsonToken.ObjectStart)
-				LoadObject(reader, resource);
-
-			Resources.UnloadAsset(asset);
+			try {
+				reader.Read();
+				if (reader.Token == JsonToken.ObjectStart)
+					LoadObject(reader, resource);
+			} finally {
+				Resources.UnloadAsset(asset);
+			}
 		}
 
 		/// <summary>

@@ -54,9 +54,7 @@ namespace GameData
             {
                 Debug.Log("Finish battle: node event is empty");
             }
-            // _data is read directly, not through the data property, so it is null unless loaded
-            // earlier.
-            _data.DictionaryW("nodes").DictionaryW(node).DictionaryW("events").DictionaryW(nodeEvent).ListW("notifications").Add(data);
+            this.data.DictionaryW("nodes").DictionaryW(node).DictionaryW("events").DictionaryW(nodeEvent).ListW("notifications").Add(data);
         }
 
         public ElementaryType ToElementary()

@@ -42,7 +42,7 @@ namespace Cyotek.Drawing.BitmapFont
                 {
                     string line = reader.ReadLine();
 
-                    if (line.StartsWith("info "))
+                    if (line != null && line.StartsWith("info "))
                     {
                         font = LoadFontFromTextFile(fileName);
                     }
