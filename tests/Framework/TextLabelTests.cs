@@ -81,21 +81,21 @@ public class TextLabelTests : EngineTest
         });
 
         var mesh = label.GetComponent<MeshFilter>().sharedMesh;
-        Assert.Equal(new[] { -18f, 18f }, new[] { mesh.vertices.Min(v => v.x), mesh.vertices.Max(v => v.x) });
+        Assert.Equal(new[] { -18f, 18f }, XExtent(mesh));
         Assert.Equal(new Vector3(-18, 16, 0), mesh.vertices[0]);
         Assert.Equal(new Vector3(-6, -4, 0), mesh.vertices[2]);
         Assert.Same(font.material, label.GetComponent<MeshRenderer>().sharedMaterial);
 
         label.alignment = TextAlignment.Right;
         font.RequestCharactersInTexture("No", 20);
-        Assert.Equal(new[] { -36f, 0f }, new[] { mesh.vertices.Min(v => v.x), mesh.vertices.Max(v => v.x) });
+        Assert.Equal(new[] { -36f, 0f }, XExtent(mesh));
         label.text = "No";
-        Assert.Equal(new[] { -24f, 0f }, new[] { mesh.vertices.Min(v => v.x), mesh.vertices.Max(v => v.x) });
+        Assert.Equal(new[] { -24f, 0f }, XExtent(mesh));
 
         label.color = Color.black;
         Assert.Equal(new Color32(0, 0, 0, 255), mesh.colors32[0]);
         label.scale = new Vector2(2, 1);
-        Assert.Equal(new[] { -48f, 0f }, new[] { mesh.vertices.Min(v => v.x), mesh.vertices.Max(v => v.x) });
+        Assert.Equal(new[] { -48f, 0f }, XExtent(mesh));
         label.offset = new Vector2(0, 10);
         Assert.Equal(26, mesh.vertices[0].y);
     }
@@ -198,7 +198,11 @@ public class TextLabelTests : EngineTest
         label.alignment = alignment;
         label.text = string.Empty;
         label.text = text;
-        var vertices = label.GetComponent<MeshFilter>().sharedMesh.vertices;
-        return new[] { vertices.Min(v => v.x), vertices.Max(v => v.x) };
+        return XExtent(label.GetComponent<MeshFilter>().sharedMesh);
+    }
+
+    static float[] XExtent(Mesh mesh)
+    {
+        return new[] { mesh.vertices.Min(v => v.x), mesh.vertices.Max(v => v.x) };
     }
 }
