@@ -37,12 +37,12 @@ namespace RalteNex {
 
 			public override float ToFloat()
 			{
-				return (Single)_value;
+				return _value;
 			}
 
 			public override int ToInt()
 			{
-				return (Int32)_value;
+				return _value;
 			}
 
 			public override bool ToBool()
@@ -66,7 +66,7 @@ namespace RalteNex {
 
 			public override float ToFloat()
 			{
-				return (Single)_value;
+				return _value;
 			}
 
 			public override int ToInt()

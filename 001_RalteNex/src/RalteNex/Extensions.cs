@@ -159,7 +159,7 @@ namespace RalteNex
 		{
 			if (obj == null)
 			{
-				return (T)null;
+				return null;
             }
 
 			var referencable = obj as IPooledObject;

@@ -121,20 +121,15 @@ namespace Cyotek.Drawing.BitmapFont
                             {
                                 Character c = new Character();
 
-                                {
-                                    var c_ = c;
-                                    // The cast keeps only the low 16 bits of the id.
-                                    c_.Char = (char)GetNamedInt(parts, "id");
-                                    c_.Bounds = new IntRect(GetNamedInt(parts, "x"), GetNamedInt(parts, "y"), GetNamedInt(parts, "width"), GetNamedInt(parts, "height"));
-                                    c_.Offset = new Vector2(GetNamedInt(parts, "xoffset"), GetNamedInt(parts, "yoffset"));
-                                    // Example: xadvance=10 with xExtraSpace 2 and scale 0.5 ends
-                                    // up as (10 + 2) * 0.5 = 6.
-                                    c_.XAdvance = GetNamedInt(parts, "xadvance") + xExtraSpace;
-                                    c_.TexturePage = GetNamedInt(parts, "page");
-                                    c_.Channel = GetNamedInt(parts, "chnl");
-
-                                    c = c_;
-                                }
+                                // The cast keeps only the low 16 bits of the id.
+                                c.Char = (char)GetNamedInt(parts, "id");
+                                c.Bounds = new IntRect(GetNamedInt(parts, "x"), GetNamedInt(parts, "y"), GetNamedInt(parts, "width"), GetNamedInt(parts, "height"));
+                                c.Offset = new Vector2(GetNamedInt(parts, "xoffset"), GetNamedInt(parts, "yoffset"));
+                                // Example: xadvance=10 with xExtraSpace 2 and scale 0.5 ends up as
+                                // (10 + 2) * 0.5 = 6.
+                                c.XAdvance = GetNamedInt(parts, "xadvance") + xExtraSpace;
+                                c.TexturePage = GetNamedInt(parts, "page");
+                                c.Channel = GetNamedInt(parts, "chnl");
 
                                 // Width and Height are copied before ApplyScale, so they scale
                                 // while Bounds keeps the texture pixel rectangle.
