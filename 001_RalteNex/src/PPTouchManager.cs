@@ -177,14 +177,14 @@ public class PPTouchManager : AutoSingletonBehaviour<PPTouchManager>, IComparer<
         {
             if (isMouseDown)
             {
-                PPTouchInfo previews;
+                PPTouchInfo previous;
 
                 // A press while a click entry is still tracked cancels the old entry rather than
                 // keeping two.
-                if (touches.TryGetValue(MOUSE_CLICK, out previews))
+                if (touches.TryGetValue(MOUSE_CLICK, out previous))
                 {
-                    previews.Data.State = PPTouchState.Canceled;
-                    removeTouchQueue.Enqueue(previews);
+                    previous.Data.State = PPTouchState.Canceled;
+                    removeTouchQueue.Enqueue(previous);
                 }
 
                 var t = PPTouchInfo.InitMouse(MOUSE_CLICK);
@@ -334,13 +334,13 @@ public class PPTouchManager : AutoSingletonBehaviour<PPTouchManager>, IComparer<
 
         if (t.phase == TouchPhase.Began)
         {
-            PPTouchInfo previews;
+            PPTouchInfo previous;
 
             // A Began for a finger id still tracked cancels the older entry.
-            if (touches.TryGetValue(t.fingerId, out previews))
+            if (touches.TryGetValue(t.fingerId, out previous))
             {
-                previews.Data.State = PPTouchState.Canceled;
-                removeTouchQueue.Enqueue(previews);
+                previous.Data.State = PPTouchState.Canceled;
+                removeTouchQueue.Enqueue(previous);
             }
 
             var touchInfo = PPTouchInfo.Init(t);

@@ -291,22 +291,22 @@ public class PPUnityTextLabel : MonoBehaviour, IPPOpacityControllable, IPPOpaque
         var uvs      = new Vector2[4 * length];
         var indices  = new int[6 * length];
 
-        var left2 = 0f;
+        var textappend = 0f;
         // seek through again and create triangles and verts
         switch (alignment)
         {
         case TextAlignment.Left:
-            left2 = -left * _scale.x;
+            textappend = -left * _scale.x;
             break;
 
         case TextAlignment.Right:
-            left2 = -right * _scale.x;
+            textappend = -right * _scale.x;
             break;
 
         default:
             // Centres on the midpoint of left and right, e.g. left 2 and right 102 shift by -52 at
             // scale 1.
-            left2 = -0.5f * (left + right) * _scale.x;
+            textappend = -0.5f * (left + right) * _scale.x;
             break;
         }
 
@@ -323,9 +323,9 @@ public class PPUnityTextLabel : MonoBehaviour, IPPOpacityControllable, IPPOpaque
                 continue;
 
             if (!char.IsWhiteSpace(ch))
-                AppendSprite(left2 + extra.x, last + extra.y, c, vertices, uvs, indices, ref vertexIndex, ref  indexIndex);
+                AppendSprite(textappend + extra.x, last + extra.y, c, vertices, uvs, indices, ref vertexIndex, ref  indexIndex);
 
-            left2 += c.width * _scale.x;
+            textappend += c.width * _scale.x;
         }
 
         if (_mesh == null)

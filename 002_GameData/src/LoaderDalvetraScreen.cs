@@ -16,8 +16,8 @@ public class LoaderDalvetraScreen : MonoBehaviour
             for (int i = 0; i < keys.Count; ++i)
             {
                 var l = e.locales[keys[i]];
-                var japaneseAsset = Resources.Load("Localization/" + l.code + "/Common.json");
-                if (japaneseAsset == null)
+                var commonAsset = Resources.Load("Localization/" + l.code + "/Common.json");
+                if (commonAsset == null)
                 {
                     e.locales.Remove(keys[i]);
                 }

@@ -221,8 +221,8 @@ public class Player : MonoBehaviour
 			{
 				// variables for searching weakest creature
 				var index = -1;
-				var p = -1;
-				var l = -1;
+				var power = -1;
+				var leadership = -1;
 				
 				// find weakest creature
 				for (int i = totalArmy.Count - 1; i >= 0; i--)
@@ -233,27 +233,27 @@ public class Player : MonoBehaviour
 					if (s.scriptData.ContainsKey("SingleUnit") && !s.creature.metadata.isBoss) continue;
 					
 					// calculate leadership
-					var l1 = s.creature.metadata.leadership;
+					var stackLeadership = s.creature.metadata.leadership;
 	
 					if (s.creature.metadata.isBoss)
 					{
-						l1 *= s.count;
+						stackLeadership *= s.count;
 					}
 					
 					// is too expansive?
-					if (l1 > leadershipDistance) continue;
+					if (stackLeadership > leadershipDistance) continue;
 					
 					// initial weakness
-					var p1 = s.creature.metadata.isBoss
+					var stackPower = s.creature.metadata.isBoss
 						? s.creature.metadata.leadership * s.count * (s.creature.attributes.maxHitPoints / s.hitPoints)
 							: s.power;
 										
 					// is weaker than adready found?
-					if (index == -1 || p1 < p || (p1 == p && l1 < l))
+					if (index == -1 || stackPower < power || (stackPower == power && stackLeadership < leadership))
 					{
 						index = i;
-						p = p1;
-						l = l1;
+						power = stackPower;
+						leadership = stackLeadership;
 					}
 				}
 				
@@ -264,7 +264,7 @@ public class Player : MonoBehaviour
 				else
 				{
 					// reduce leadership distance
-					leadershipDistance -= l;
+					leadershipDistance -= leadership;
 					
 					// modify count
 					if (totalArmy[index].creature.metadata.isBoss)
@@ -286,8 +286,8 @@ public class Player : MonoBehaviour
 			{
 				// variables for searching weakest creature
 				var index = -1;
-				var p = -1;
-				var l = -1;
+				var power = -1;
+				var leadership = -1;
 				
 				// find weakest creature
 				for (int i = totalArmy.Count - 1; i >= 0; i--)
@@ -298,20 +298,20 @@ public class Player : MonoBehaviour
 					if (s.scriptData.ContainsKey("SingleUnit") || s.creature.metadata.isBoss) continue;
 					
 					// calculate leadership
-					var l1 = s.creature.metadata.leadership;
+					var stackLeadership = s.creature.metadata.leadership;
 					
 					// is too expansive?
-					if (l1 > leadershipDistance || s.count <= 1) continue;
+					if (stackLeadership > leadershipDistance || s.count <= 1) continue;
 					
 					// creature power
-					var p1 = s.power;
+					var stackPower = s.power;
 					
 					// is weaker than adready found?
-					if (index == -1 || p1 > p || (p1 == p && l1 > l))
+					if (index == -1 || stackPower > power || (stackPower == power && stackLeadership > leadership))
 					{
 						index = i;
-						p = p1;
-						l = l1;
+						power = stackPower;
+						leadership = stackLeadership;
 					}
 				}
 				
@@ -322,7 +322,7 @@ public class Player : MonoBehaviour
 				else
 				{
 					// reduce leadership distance
-					leadershipDistance -= l;
+					leadershipDistance -= leadership;
 					
 					// modify count
 					totalArmy[index].count--;
