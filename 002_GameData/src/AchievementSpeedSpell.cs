@@ -10,6 +10,6 @@ public class AchievementSpeedSpell : MonoBehaviour {
 			GameData.Save.Current.Store();
 		}
 		// Progress goes up to 1 at ten uses, e.g. 4 uses gives 0.4.
-		AchievementManager.ReportAchievement("speed", GameData.Save.Current.Progress.speedUsed >= Usages ? 1f : GameData.Save.Current.Progress.speedUsed / 10f);
+		AchievementManager.ReportAchievement("speed", GameData.Save.Current.Progress.speedUsed >= Usages ? 1f : GameData.Save.Current.Progress.speedUsed / (float)Usages);
 	}
 }

@@ -47,10 +47,10 @@ namespace Braveland {
 			}
 
 			// two skills
-			if (learned >= 2) {
+			if (learned >= SkillsToLearn) {
 				AchievementManager.ReportAchievement("skill_2");
 			} else {
-				AchievementManager.ReportAchievement("skill_2", learned / 2f);
+				AchievementManager.ReportAchievement("skill_2", learned / (float)SkillsToLearn);
 			}
 
 			// all skills
